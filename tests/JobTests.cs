@@ -34,7 +34,7 @@ public class JobTests : IDisposable
         Environment.SetEnvironmentVariable("PATH", fakeBin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
     }
 
-    // Plays the loader's and the game's part, as example/ does.
+    // The game's player and flat-screen camera, as example/ sets them up.
     public JobTests()
     {
         GameObject.scene.RemoveAll(o => o != body && o != head && o != screenCamera);
@@ -49,6 +49,7 @@ public class JobTests : IDisposable
 
     public void Dispose() => File.Delete(settings);
 
+    // The loader's part, then the game root's, as example/ does.
     private void Load(bool hardMode = false)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(settings));
