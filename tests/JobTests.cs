@@ -104,6 +104,8 @@ public class JobTests : IDisposable
         Load();
         Run(0.1f, firstF3: true);
         Engine.Frame(0.1f, KeyCode.F3);
+        // Past the debounce, while the first video plays.
+        Engine.Frame(0.2f, KeyCode.F3);
 
         var player = GameObject.Find("Sk0lVideoPlayer");
         var video = player.GetComponent<VideoPlayer>();

@@ -126,6 +126,7 @@ public class MeshCollider : Component { }
 public class Renderer : Component
 {
     public Material material { get; set; }
+    public Material sharedMaterial => material;
 }
 
 public class Shader : Object
