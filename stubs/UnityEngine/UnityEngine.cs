@@ -201,7 +201,6 @@ public static class Random
     public static float Range(float minInclusive, float maxInclusive) =>
         minInclusive + (float)System.Random.Shared.NextDouble() * (maxInclusive - minInclusive);
     public static int Range(int minInclusive, int maxExclusive) => System.Random.Shared.Next(minInclusive, maxExclusive);
-    public static int RandomRangeInt(int minInclusive, int maxExclusive) => Range(minInclusive, maxExclusive);
 }
 
 public static class Time
