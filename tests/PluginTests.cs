@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Sk0liosis_Enhanced.Tests;
 
-public class JobTests : IDisposable
+public class PluginTests : IDisposable
 {
     private static readonly string fakeBin = Path.Combine(Path.GetTempPath(), "sk0l-fake-bin");
     private static readonly string shutdownArgs = Path.Combine(fakeBin, "shutdown.args");
@@ -24,7 +24,7 @@ public class JobTests : IDisposable
     private readonly List<string> notifications = NotificationManager.Instance.played;
     private readonly GameObject body = new("body"), head = new("head"), screenCamera = new("ScreenModeCamera");
 
-    static JobTests()
+    static PluginTests()
     {
         // A fake shutdown first on PATH records its arguments; the real one is never run.
         Directory.CreateDirectory(fakeBin);
@@ -35,7 +35,7 @@ public class JobTests : IDisposable
     }
 
     // The game's player and flat-screen camera, as example/ sets them up.
-    public JobTests()
+    public PluginTests()
     {
         GameObject.scene.RemoveAll(o => o != body && o != head && o != screenCamera);
         notifications.Clear();
